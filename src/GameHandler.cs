@@ -147,8 +147,8 @@ public class GameHandler : MonoBehaviour
             GrantSnootBox();
         }
 
-        expProgressBar.fillAmount = (float)totalExp / (float)currentNeededExp;
-        expText.text = totalExp + "/" + currentNeededExp;
+        expProgressBar.fillAmount = (float)totalExp / (float)nextLevelExp;
+        expText.text = totalExp + "/" + nextLevelExp;
     }
 
     public void GrantSnootBox()
