@@ -103,7 +103,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Not Unity's API: the player loop. Each frame sends Awake, Start and Update to the active
+    /// Not Unity's API: the player loop. Each frame loads a pending scene, sends Awake, Start and Update to the active
     /// scripts, moves the agents, sends LateUpdate, resumes due coroutines, then destroys what was queued.
     /// </summary>
     public static class Engine
