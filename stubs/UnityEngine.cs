@@ -337,7 +337,6 @@ namespace UnityEngine
         /// <summary>Not Unity's API: the host registers a prefab, which leaves the scene.</summary>
         public static void Add(string folder, GameObject prefab)
         {
-            prefab.transform.SetParent(null);
             Engine.roots.Remove(prefab);
             (assets.TryGetValue(folder, out var list) ? list : assets[folder] = new List<Object>()).Add(prefab);
         }

@@ -16,7 +16,7 @@ public class RuleTests : GameTest
         Do("press Open", "press DogButton(Clone)", "press DogButton(Clone)");
         var dogs = Pressable("DogButton(Clone)");
         Assert.Equal("31", Text(dogs[0], "Price"));
-        var reward = Host.Find("GameHandler").GetComponent<GameHandler>().getAllDogs.Single(d => d.dogName == Text(All("DogCard")[0], "Name"));
+        var reward = GameHandler.instance.getAllDogs.Single(d => d.dogName == Text(All("DogCard")[0], "Name"));
         Assert.Equal(((int)reward.baseHappiness * ((int)reward.quality + 1) * 10).ToString(), Text(dogs[1], "Price"));
 
         var props = Pressable("PropButton(Clone)");
