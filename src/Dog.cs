@@ -40,7 +40,7 @@ public class Dog : MonoBehaviour
     private Animator dogAnimator;
     private NavMeshAgent navAgent;
 
-    private float currentHapiness;
+    private float currentHappiness;
     private float nextMovementOrder;
 
     private Vector3 guiCanvasOffset;
@@ -49,7 +49,7 @@ public class Dog : MonoBehaviour
     /// Example: baseHappiness 2, one prop with bonus 0.5, two dogs in the exhibit both of this type
     /// (itself included): 2*1.5*1.3 = 3.9, truncated to 3.
     /// </summary>
-    private int broksGainAmount
+    private int borksGainAmount
     {
         get
         {
@@ -102,7 +102,7 @@ public class Dog : MonoBehaviour
         // Warp snaps the agent onto the NavMesh at the spawn point before any destination is set.
         navAgent.Warp(transform.position);
         dogAnimator = GetComponent<Animator>();
-        currentHapiness = maxHappiness;
+        currentHappiness = maxHappiness;
 
         happinessCarrier.gameObject.SetActive(true);
 
@@ -143,16 +143,16 @@ public class Dog : MonoBehaviour
     private void HandleHappiness()
     {
         // Once empty, draining stops until Pet refills it.
-        if (currentHapiness <= 0) return;
+        if (currentHappiness <= 0) return;
 
         // Clamped at zero so the exact equality check below can fire.
-        currentHapiness = Mathf.Max(currentHapiness - Time.deltaTime, 0);
+        currentHappiness = Mathf.Max(currentHappiness - Time.deltaTime, 0);
         // maxHappiness is recomputed every frame, so props bought later change the bar ratio at
         // once.
-        happinessImage.fillAmount = currentHapiness / maxHappiness;
+        happinessImage.fillAmount = currentHappiness / maxHappiness;
         dogAnimator.SetFloat("Happiness", happinessImage.fillAmount);
 
-        if(currentHapiness == 0)
+        if(currentHappiness == 0)
         {
             happinessCarrier.gameObject.SetActive(false);
             petButton.gameObject.SetActive(true);
@@ -173,11 +173,11 @@ public class Dog : MonoBehaviour
         happinessCarrier.gameObject.SetActive(true);
 
 
-        currentHapiness = maxHappiness;
+        currentHappiness = maxHappiness;
 
         // Read after refilling and paid immediately, so pay depends on props and dogs at petting
         // time.
-        var borkAmount = broksGainAmount;
+        var borkAmount = borksGainAmount;
         borksGainText.text = $"{borkAmount}";
 
         borksGainAnimation.gameObject.SetActive(true);
