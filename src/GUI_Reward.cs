@@ -23,7 +23,7 @@ public class GUI_Reward : MonoBehaviour
             nameText.text = "";
             qualityText.text = "";
             qualityFrame.color = Color.gray;
-            qualityGlow.gameObject.SetActive(false); ;
+            qualityGlow.gameObject.SetActive(false);
             return;
         }
         portrait.sprite = dog.portrait;

@@ -147,7 +147,7 @@ public class GameHandler : MonoBehaviour
             GrantSnootBox();
         }
 
-        expProgressBar.fillAmount = (float)totalExp / (float)nextLevelExp;
+        expProgressBar.fillAmount = (float)totalExp / nextLevelExp;
         expText.text = totalExp + "/" + nextLevelExp;
     }
 
